@@ -27,6 +27,7 @@ public class LoadCDNConfigJSON : MonoBehaviour {
 	private bool _isLoaded = false;
 	private bool _isDownLoadError = false;
 	private CDNConfig _config;
+	public string cdnURL = "http://203.0.113.10:7777/HKConfig.json";
 	
 	public bool IsLoaded {get {return _isLoaded;} set {_isLoaded = value;}}
 	public bool IsDownLoadError {get {return _isDownLoadError;}}
@@ -67,7 +68,7 @@ public class LoadCDNConfigJSON : MonoBehaviour {
 	// Use this for initialization
 	IEnumerator Start () {
 		string url = string.Empty;
-		url = "http://203.0.113.10:7777/HKConfig.json";
+		url = cdnURL;
 
         WWW www = new WWW(url);
         yield return www;
