@@ -50,12 +50,12 @@ public class LoadCDNConfigJSON : MonoBehaviour {
 	}
 
 	void OnDestroy() {
-		if(instance) {
+		if(instance == this) {
 			instance._isDownLoadError = false;
 			instance._isLoaded = false;
 			instance._config = null;
+			instance = null;
 		}
-		instance = null;
 	}
 
 	// Use this for initialization

@@ -68,6 +68,10 @@ public class LoadCDNConfigJSONTests : IDisposable {
 		LoadCDNConfigJSON cdn = Load(go.AddComponent<LoadCDNConfigJSON>(), "HKConfig.json");
 		Load(cdn, "missing.json");	// a failed retry: both flags set
 		Assert.Same(cdn, LoadCDNConfigJSON.Instance);
+		GameObject copy = new GameObject("CDNConfig");	// a second scene copy
+		copy.AddComponent<LoadCDNConfigJSON>();
+		GameObject.Destroy(copy);
+		Assert.True(cdn.IsLoaded);
 		GameObject.Destroy(go);
 		Assert.False(cdn.IsLoaded);
 		Assert.False(cdn.IsDownLoadError);
