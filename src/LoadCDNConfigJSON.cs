@@ -67,10 +67,7 @@ public class LoadCDNConfigJSON : MonoBehaviour {
 	
 	// Use this for initialization
 	IEnumerator Start () {
-		string url = string.Empty;
-		url = cdnURL;
-
-        WWW www = new WWW(url);
+        WWW www = new WWW(cdnURL);
         yield return www;
 		
 		if(www.error == null) {
